@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml.Serialization;
-using Analytics;
 
 /// <summary>
 /// Analytics snapshot of GameDb. Call __UpdateCustomFieldsBeforeUploading before sending it, or the

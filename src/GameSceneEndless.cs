@@ -1,4 +1,3 @@
-using OG2D;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

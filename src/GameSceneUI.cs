@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using OGUnitySdk;
 using UnityEngine;
 using UnityEngine.UI;
 

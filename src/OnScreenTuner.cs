@@ -16,6 +16,11 @@ public class OnScreenTuner : MonoBehaviour {
 
     public Dictionary<string, int> FrameTuner = new Dictionary<string, int>();
 
+	void Start()
+	{
+		Init();
+	}
+
 	/// <summary>
 	/// Call once only: Dictionary.Add throws on a duplicate key, so a second Init on the same
 	/// instance fails.

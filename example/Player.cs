@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The host's part of a player: loads the first scene and turns typed lines into game time, taps,
+/// clicks and app pauses. Game time runs only when a line asks for it.
+/// </summary>
+public static class Player
+{
+    public static int Main(string[] args)
+    {
+        int consolePort = 0;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--console-port" && i + 1 < args.Length && int.TryParse(args[i + 1], out consolePort))
+            {
+                i++;
+            }
+            else
+            {
+                Console.Error.WriteLine("usage: Player [--console-port N]");
+                return 2;
+            }
+        }
+
+        LoadFirstScene(consolePort);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Console.Write(Execute(line));
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// The first scene holds one object carrying GameMgr, and the remote console when a port is
+    /// given.
+    /// </summary>
+    public static GameObject LoadFirstScene(int consolePort = 0)
+    {
+        GameObject scene = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GameMgr"));
+        scene.name = "GameMgr";
+        if (consolePort > 0)
+        {
+            new GameObject("CUDLR").AddComponent<CUDLR.Server>().Port = consolePort;
+        }
+        return scene;
+    }
+
+    /// <summary>
+    /// Runs one typed line and returns what it prints.
+    /// </summary>
+    public static string Execute(string line)
+    {
+        List<string> words = Split(line);
+        if (words.Count == 0)
+        {
+            return string.Empty;
+        }
+        string rest = line.Trim().Substring(words[0].Length).Trim();
+        try
+        {
+            switch (words[0])
+            {
+                case "wait":
+                    float seconds;
+                    if (words.Count != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    {
+                        return "usage: wait SECONDS\n";
+                    }
+                    PlayerLoop.Run(seconds);
+                    return string.Empty;
+                case "send":
+                    if (words.Count < 3 || words.Count > 4)
+                    {
+                        return "usage: send OBJECT METHOD [ARG]\n";
+                    }
+                    GameObject target = GameObject.Find(words[1]);
+                    if (target == null)
+                    {
+                        return "no active object named " + words[1] + "\n";
+                    }
+                    if (words.Count == 4)
+                    {
+                        target.SendMessage(words[2], words[3], SendMessageOptions.RequireReceiver);
+                    }
+                    else
+                    {
+                        target.SendMessage(words[2], SendMessageOptions.RequireReceiver);
+                    }
+                    return string.Empty;
+                case "click":
+                    GameObject clicked = GameObject.Find(rest);
+                    Button button = clicked == null ? null : clicked.GetComponent<Button>();
+                    if (button == null)
+                    {
+                        return "no active button named " + rest + "\n";
+                    }
+                    button.onClick.Invoke();
+                    return string.Empty;
+                case "pause":
+                case "resume":
+                    PlayerLoop.Pause(words[0] == "pause");
+                    return string.Empty;
+                case "show":
+                    GameObject shown = GameObject.Find(rest);
+                    return shown == null ? "no active object named " + rest + "\n" : Show(shown);
+                default:
+                    return "unknown command: " + words[0] + " (wait, send, click, pause, resume, show)\n";
+            }
+        }
+        catch (Exception e)
+        {
+            return "error: " + e.Message + "\n";
+        }
+    }
+
+    /// <summary>
+    /// What the screen shows of an object: its place, its text or picture, and the plain public
+    /// fields of its components.
+    /// </summary>
+    static string Show(GameObject go)
+    {
+        var text = new StringBuilder();
+        text.AppendFormat(CultureInfo.InvariantCulture, "{0}: active, position {1}\n", go.name, go.transform.localPosition);
+        foreach (Component component in go.GetComponents<Component>())
+        {
+            Text label = component as Text;
+            Image image = component as Image;
+            if (label != null)
+            {
+                text.AppendFormat("  Text: \"{0}\" enabled={1} color={2}\n", label.text, label.enabled, label.color);
+            }
+            else if (image != null)
+            {
+                text.AppendFormat("  Image: enabled={0} sprite={1} color={2}\n", image.enabled, image.sprite == null ? "none" : image.sprite.name, image.color);
+            }
+            var fields = new List<string>();
+            foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type type = field.FieldType;
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string))
+                {
+                    fields.Add(field.Name + "=" + Convert.ToString(field.GetValue(component), CultureInfo.InvariantCulture));
+                }
+            }
+            if (fields.Count > 0)
+            {
+                text.AppendFormat("  {0}: {1}\n", component.GetType().Name, string.Join(" ", fields));
+            }
+        }
+        return text.ToString();
+    }
+
+    /// <summary>
+    /// Splits a line into words; double quotes group words.
+    /// </summary>
+    static List<string> Split(string line)
+    {
+        var words = new List<string>();
+        var word = new StringBuilder();
+        bool quoted = false;
+        bool any = false;
+        foreach (char c in line)
+        {
+            if (c == '"')
+            {
+                quoted = !quoted;
+                any = true;
+            }
+            else if (char.IsWhiteSpace(c) && !quoted)
+            {
+                if (any)
+                {
+                    words.Add(word.ToString());
+                }
+                word.Clear();
+                any = false;
+            }
+            else
+            {
+                word.Append(c);
+                any = true;
+            }
+        }
+        if (any)
+        {
+            words.Add(word.ToString());
+        }
+        return words;
+    }
+}

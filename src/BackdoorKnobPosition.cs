@@ -1,0 +1,7 @@
+/// <summary>
+/// Where OGBackdoor puts its knob on the screen.
+/// </summary>
+public enum BackdoorKnobPosition
+{
+    TopRight,
+}

@@ -1,0 +1,9 @@
+namespace NOGCloudData
+{
+    /// <summary>
+    /// Switched off by OGKey and never called: only a plugin.
+    /// </summary>
+    public class OGCloudData : BasePlugin
+    {
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Switched off by OGKey and never called: only a plugin.
+/// </summary>
+public class OGUpgrade : BasePlugin
+{
+}
