@@ -57,8 +57,10 @@ public static class Player
     /// </summary>
     public static string Execute(string line)
     {
-        List<string> words = Split(line);
-        if (words.Count == 0)
+        // send takes up to three words, its argument being the rest of the line; click and show take
+        // the rest of the line as the object's name.
+        string[] words = line.Split((char[])null, 4, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
         {
             return string.Empty;
         }
@@ -69,14 +71,14 @@ public static class Player
             {
                 case "wait":
                     float seconds;
-                    if (words.Count != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    if (words.Length != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                     {
                         return "usage: wait SECONDS\n";
                     }
                     PlayerLoop.Run(seconds);
                     return string.Empty;
                 case "send":
-                    if (words.Count < 3 || words.Count > 4)
+                    if (words.Length < 3)
                     {
                         return "usage: send OBJECT METHOD [ARG]\n";
                     }
@@ -85,9 +87,9 @@ public static class Player
                     {
                         return "no active object named " + words[1] + "\n";
                     }
-                    if (words.Count == 4)
+                    if (words.Length == 4)
                     {
-                        target.SendMessage(words[2], words[3], SendMessageOptions.RequireReceiver);
+                        target.SendMessage(words[2], words[3].Trim(), SendMessageOptions.RequireReceiver);
                     }
                     else
                     {
@@ -155,43 +157,5 @@ public static class Player
             }
         }
         return text.ToString();
-    }
-
-    /// <summary>
-    /// Splits a line into words; double quotes group words.
-    /// </summary>
-    static List<string> Split(string line)
-    {
-        var words = new List<string>();
-        var word = new StringBuilder();
-        bool quoted = false;
-        bool any = false;
-        foreach (char c in line)
-        {
-            if (c == '"')
-            {
-                quoted = !quoted;
-                any = true;
-            }
-            else if (char.IsWhiteSpace(c) && !quoted)
-            {
-                if (any)
-                {
-                    words.Add(word.ToString());
-                }
-                word.Clear();
-                any = false;
-            }
-            else
-            {
-                word.Append(c);
-                any = true;
-            }
-        }
-        if (any)
-        {
-            words.Add(word.ToString());
-        }
-        return words;
     }
 }
