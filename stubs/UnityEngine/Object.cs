@@ -501,12 +501,6 @@ namespace UnityEngine
             return m_Parent != null ? m_Parent.m_Children : gameObject.m_InWorld ? World.Roots : null;
         }
 
-        public int GetSiblingIndex()
-        {
-            List<Transform> siblings = Siblings();
-            return siblings == null ? 0 : siblings.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> siblings = Siblings();
@@ -546,12 +540,5 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-
-        /// The same as localPosition's x and y.
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
     }
 }

@@ -96,8 +96,6 @@ namespace UnityEngine
         public static float time { get { return PlayerLoop.FrameCount / (float)PlayerLoop.FramesPerSecond; } }
         public static float deltaTime { get { return 1f / PlayerLoop.FramesPerSecond; } }
         public static int frameCount { get { return PlayerLoop.FrameCount; } }
-        public static float unscaledTime { get { return time; } }
-        public static float realtimeSinceStartup { get { return time; } }
     }
 
     public class MonoBehaviour : Behaviour

@@ -38,8 +38,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> m_Listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
-        public void RemoveAllListeners() { m_Listeners.Clear(); }
 
         /// Calls the listeners in the order they were added.
         public void Invoke()

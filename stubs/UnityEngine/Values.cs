@@ -134,7 +134,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
         public static bool operator !=(Color a, Color b) { return !(a == b); }
@@ -150,33 +149,11 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-
-        public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
-        public static float Max(float a, float b) { return a > b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
-
-        public static float Clamp(float value, float min, float max)
-        {
-            return value < min ? min : value > max ? max : value;
-        }
-
-        public static int Clamp(int value, int min, int max)
-        {
-            return value < min ? min : value > max ? max : value;
-        }
-
-        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+        public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
 
         /// Interpolates with t clamped to [0, 1].
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-
-        /// Rounds halves to the even neighbour, as Unity does.
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
     }
 
     public static class Random
@@ -188,9 +165,6 @@ namespace UnityEngine
             s_Random = new System.Random(seed);
         }
 
-        /// A float in [0, 1].
-        public static float value { get { return (float)s_Random.NextDouble(); } }
-
         /// An int in [min, max); min when max is not above it.
         public static int Range(int min, int max)
         {
@@ -200,7 +174,7 @@ namespace UnityEngine
         /// A float in [min, max].
         public static float Range(float min, float max)
         {
-            return min + (max - min) * value;
+            return min + (max - min) * (float)s_Random.NextDouble();
         }
     }
 

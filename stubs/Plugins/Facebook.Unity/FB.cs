@@ -21,12 +21,9 @@ namespace Facebook.Unity
     {
         const string NotAvailable = "Sharing is not available here.";
 
-        public static bool IsInitialized { get; private set; }
-
-        /// <summary>Marks the SDK ready and calls back at once.</summary>
+        /// <summary>Calls back at once.</summary>
         public static void Init(InitDelegate onInitComplete = null)
         {
-            IsInitialized = true;
             if (onInitComplete != null)
             {
                 onInitComplete();
