@@ -70,6 +70,7 @@ public sealed class Game : IDisposable
     public void Dispose()
     {
         PlayerLoop.Clear();
+        Directory.Delete(DataPath, true);
     }
 }
 
