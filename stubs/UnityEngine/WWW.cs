@@ -103,11 +103,6 @@ namespace UnityEngine
             m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
         }
 
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
-
         /// The fields url-encoded ("a=1&b=x+y") in UTF-8.
         public byte[] data
         {

@@ -6,7 +6,7 @@ namespace SimpleJSON
 {
     /// <summary>
     /// A parsed JSON value. Reading a key that is missing (or reading a key of a non-object) gives
-    /// a missing node: its Value is empty and its AsBool is false.
+    /// a missing node, whose AsBool is false.
     /// </summary>
     public class JSONNode
     {
@@ -40,29 +40,6 @@ namespace SimpleJSON
             }
         }
 
-        /// <summary>The text of a string, number or boolean; empty for anything else.</summary>
-        public string Value
-        {
-            get
-            {
-                if (!exists)
-                {
-                    return string.Empty;
-                }
-                switch (element.ValueKind)
-                {
-                    case JsonValueKind.String:
-                        return element.GetString();
-                    case JsonValueKind.Number:
-                    case JsonValueKind.True:
-                    case JsonValueKind.False:
-                        return element.GetRawText();
-                    default:
-                        return string.Empty;
-                }
-            }
-        }
-
         /// <summary>True for JSON true or the string "true" (any case).</summary>
         public bool AsBool
         {
@@ -71,12 +48,6 @@ namespace SimpleJSON
                 return exists && (element.ValueKind == JsonValueKind.True
                     || (element.ValueKind == JsonValueKind.String && string.Equals(element.GetString(), "true", StringComparison.OrdinalIgnoreCase)));
             }
-        }
-
-        /// <summary>The node as JSON text ("null" for a missing node).</summary>
-        public override string ToString()
-        {
-            return exists ? element.GetRawText() : "null";
         }
     }
 }
