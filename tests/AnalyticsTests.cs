@@ -11,11 +11,9 @@ public class AnalyticsTests
 
     static AnalyticsAutoDB AutoDb { get { return TechMgr.Datastore.GetModel<AnalyticsAutoDB>(); } }
 
-    static string PostedPath { get { return Path.Combine(Servers.DataPath, "table_" + TechMgr.Stats.db.userGuid + ".json"); } }
-
     static JsonElement Posted()
     {
-        return JsonDocument.Parse(File.ReadAllText(PostedPath)).RootElement;
+        return JsonDocument.Parse(Servers.Posted()).RootElement;
     }
 
     static List<AnalyticsAutoDB.Event.Value> Values()
@@ -48,7 +46,7 @@ public class AnalyticsTests
             PlayerLoop.Pause(true);
             PlayerLoop.Pause(false);
             Assert.Empty(AutoDb.sessions);
-            Assert.False(File.Exists(PostedPath));
+            Assert.False(File.Exists(Servers.PostedPath));
 
             PlayerLoop.Pause(true);
             AutoDb.lastAppPausedAt = DateTime.UtcNow.AddMinutes(-31);
@@ -111,7 +109,7 @@ public class AnalyticsTests
             Analytics.PostDataToServer();
             PlayerLoop.Step();
             Assert.Equal(new[] { "last" }, AutoDb.events.ConvertAll(e => e.name));
-            Assert.False(File.Exists(PostedPath));
+            Assert.False(File.Exists(Servers.PostedPath));
         }
     }
 

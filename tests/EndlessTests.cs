@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -45,7 +44,7 @@ public class EndlessTests
         Random.InitState(1);
         using (new Game("Endless"))
         {
-            GameObject.Find("GameSceneUI").SendMessage("OnLetsFightBtnClick_CheckSurvey");
+            Game.TapStart();
             Assert.True(Play(() => Scene.Score == 3, 30));
             Assert.Equal("3", Scene.ScoreText.text);
             Assert.True(ShowsResult());
@@ -68,9 +67,9 @@ public class EndlessTests
     {
         using (Game game = new Game("Endless", gameDb: "<BestScore>5</BestScore>"))
         {
-            GameObject.Find("GameSceneUI").SendMessage("OnLetsFightBtnClick_CheckSurvey");
+            Game.TapStart();
             Assert.True(ShowsResult());
-            Assert.Contains("\"EndlessRetryTime\":1", Posted());
+            Assert.Contains("\"EndlessRetryTime\":1", Servers.Posted());
             Assert.DoesNotContain("<EndlessRetryTime>1<", game.ReadFile("GameDb.xml"));
             PlayerLoop.Run(2);
             Assert.Equal("BEST 5", UI.Result_BestScoreText.text);
@@ -82,12 +81,7 @@ public class EndlessTests
             string saved = game.ReadFile("GameDb.xml");
             Assert.Contains("<EndlessRetryTime>2</EndlessRetryTime>", saved);
             Assert.Contains("<BestScore>5</BestScore>", saved);
-            Assert.Contains("\"EndlessRetryTime\":1", Posted());
+            Assert.Contains("\"EndlessRetryTime\":1", Servers.Posted());
         }
-    }
-
-    static string Posted()
-    {
-        return File.ReadAllText(Path.Combine(Servers.DataPath, OGKey.Sku + "_" + TechMgr.Stats.db.userGuid + ".json"));
     }
 }

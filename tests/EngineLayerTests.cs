@@ -1,8 +1,5 @@
 using System;
-using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,10 +17,7 @@ public class EngineLayerTests
     /// </summary>
     static int StartWithConsole(Game game)
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = Game.FreePort();
         PlayerLoop.Clear();
         game.Start(port);
         return port;
@@ -96,8 +90,7 @@ public class EngineLayerTests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == "Post Data to GAE Buffer");
 
             Click("Post Data to GAE Buffer");
-            string posted = File.ReadAllText(Path.Combine(Servers.DataPath, "table_" + TechMgr.Stats.db.userGuid + ".json"));
-            Assert.Contains("\"hasOpenedBackdoor\":true", posted);
+            Assert.Contains("\"hasOpenedBackdoor\":true", Servers.Posted());
         }
     }
 

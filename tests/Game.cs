@@ -62,6 +62,23 @@ public sealed class Game : IDisposable
 
     public static GameDb Db { get { return TechMgr.Datastore.GameDb; } }
 
+    /// <summary>
+    /// The tap on the home screen's start button.
+    /// </summary>
+    public static void TapStart()
+    {
+        GameObject.Find("GameSceneUI").SendMessage("OnLetsFightBtnClick_CheckSurvey");
+    }
+
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     public string ReadFile(string name)
     {
         return File.ReadAllText(Path.Combine(DataPath, name));
@@ -83,10 +100,7 @@ public static class Servers
 
     static readonly Lazy<int> s_port = new Lazy<int>(() =>
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = Game.FreePort();
         Directory.CreateDirectory(DataPath);
         string geoip = Path.Combine(DataPath, "geoip.csv");
         File.WriteAllText(geoip, "127.0.0.0/8,TW\n");
@@ -101,6 +115,16 @@ public static class Servers
     });
 
     public static int Port { get { return s_port.Value; } }
+
+    /// <summary>
+    /// Where the analytics buffer stores the current player's last post.
+    /// </summary>
+    public static string PostedPath { get { return Path.Combine(DataPath, OGKey.Sku + "_" + TechMgr.Stats.db.userGuid + ".json"); } }
+
+    public static string Posted()
+    {
+        return File.ReadAllText(PostedPath);
+    }
 
     static bool Listening(int port)
     {

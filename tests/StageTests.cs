@@ -7,11 +7,6 @@ public class StageTests
 {
     static GameScene Scene { get { return Object.FindObjectOfType<GameScene>(); } }
 
-    static void TapStart()
-    {
-        GameObject.Find("GameSceneUI").SendMessage("OnLetsFightBtnClick_CheckSurvey");
-    }
-
     /// <summary>
     /// Returns every ball on its side as its hit window opens, until the condition holds.
     /// </summary>
@@ -38,7 +33,7 @@ public class StageTests
     {
         using (new Game())
         {
-            TapStart();
+            Game.TapStart();
             Assert.True(Play(() => Game.Db.HighestStageReached == 2, 60));
             Assert.True(Game.RunUntil(() => Scene.StageOrderText.text == "2", 5));
             Assert.Equal("Pass", Game.Db.StageModeAnalyticsDataList.Last().DeadAt);
@@ -51,7 +46,7 @@ public class StageTests
     {
         using (new Game())
         {
-            TapStart();
+            Game.TapStart();
             Assert.True(Game.RunUntil(() => Scene.MissNotificationText.text == "too late!", 15));
             Assert.True(Lose(2));
             Assert.True(Game.RunUntil(() => Scene.MissNotificationText.text == "too late!", 3));
@@ -75,10 +70,9 @@ public class StageTests
     {
         using (Game game = new Game())
         {
-            TapStart();
+            Game.TapStart();
             Assert.True(Lose(15));
-            string posted = System.IO.File.ReadAllText(System.IO.Path.Combine(Servers.DataPath, "table_" + TechMgr.Stats.db.userGuid + ".json"));
-            Assert.Contains("\"DeadAt\":\"0\"", posted);
+            Assert.Contains("\"DeadAt\":\"0\"", Servers.Posted());
             Assert.DoesNotContain("StageModeAnalyticData", game.ReadFile("GameDb.xml"));
 
             Scene.OnClick();

@@ -11,7 +11,7 @@ public class TutorialTests
     /// </summary>
     static void StartMission()
     {
-        GameObject.Find("GameSceneUI").SendMessage("OnLetsFightBtnClick_CheckSurvey");
+        Game.TapStart();
         GameObject.Find("~OGNativeHelper").SendMessage("OnAlertDismissed", "1");
         GameObject.Find("~OGNativeHelper").SendMessage("OnAlertDismissed", "0");
         Assert.True(Game.RunUntil(() => UI.Tutorial_FirstTutorialStart, 15));
@@ -65,7 +65,7 @@ public class TutorialTests
             Assert.True(Game.RunUntil(() => Misses() == 1, 10));
             Assert.Equal(1, Game.Db.Tutorial_DidntSwingCount);
             Assert.Equal(1, Game.Db.Tutorial_RetryCount);
-            Assert.Contains("\"Tutorial_DidntSwingCount\":1", Posted());
+            Assert.Contains("\"Tutorial_DidntSwingCount\":1", Servers.Posted());
 
             Assert.True(Game.RunUntil(() => UI.Tutorial_IsEnableHit && !UI.Tutorial_IsManASwing, 10));
             Assert.Equal(5, UI.Tutorial_RemainGoal);
@@ -85,10 +85,5 @@ public class TutorialTests
     {
         GameDb db = Game.Db;
         return db.Tutorial_DidntSwingCount + db.Tutorial_WrongSideCount + db.Tutorial_TooFastCount + db.Tutorial_TooLateCount;
-    }
-
-    static string Posted()
-    {
-        return System.IO.File.ReadAllText(System.IO.Path.Combine(Servers.DataPath, OGKey.Sku + "_" + TechMgr.Stats.db.userGuid + ".json"));
     }
 }
