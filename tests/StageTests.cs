@@ -34,9 +34,15 @@ public class StageTests
         using (new Game())
         {
             Game.TapStart();
+            // No frame runs while the app is in the background: the serve waits in its window.
+            Assert.True(Game.RunUntil(() => Scene.IsAbleToHitBack, 15));
+            Player.Execute("pause");
+            Player.Execute("wait 5");
+            Player.Execute("resume");
+            Assert.True(Scene.IsAbleToHitBack);
             Assert.True(Play(() => Game.Db.HighestStageReached == 2, 60));
             Assert.True(Game.RunUntil(() => Scene.StageOrderText.text == "2", 5));
-            Assert.Equal("Pass", Game.Db.StageModeAnalyticsDataList.Last().DeadAt);
+            Assert.Equal("Pass", Game.Db.StageModeAnalyticsDataList.Single().DeadAt);
             Assert.Equal(2, GameMgr.Instance.CurStageOrder);
         }
     }
@@ -115,8 +121,9 @@ public class StageTests
         {
             GameScene scene = Scene;
             GameSceneUI ui = scene.GameSceneUI;
-            scene.ChangeEnemyAfterWin();
-            Assert.True(Game.RunUntil(() => GameMgr.Instance.CurStageOrder == 1, 3));
+            Game.TapStart();
+            Assert.True(Play(() => GameMgr.Instance.CurStageOrder == 1, 120));
+            Assert.Equal("Pass", Game.Db.StageModeAnalyticsDataList.Single().DeadAt);
             Assert.Equal(1, Game.Db.HighestStageReached);
             Assert.True(ui.TouchBlock.gameObject.activeSelf);
             Assert.True(Game.RunUntil(() => !ui.TouchBlock.gameObject.activeSelf, 11));

@@ -12,6 +12,8 @@ namespace UnityEngine
     internal static class Placeholders
     {
         const int ArrayLength = 24;
+        /// A swing animation (a field whose name holds "Swing") ends before the next ball's hit window.
+        const int SwingLength = 8;
         static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
         static readonly Regex s_ImageOrText = new Regex(@"^(.+?)(Image|Text)(\d*)$");
 
@@ -164,9 +166,10 @@ namespace UnityEngine
             {
                 return null;
             }
-            Array array = Array.CreateInstance(element, ArrayLength);
+            int length = field.Name.Contains("Swing") ? SwingLength : ArrayLength;
+            Array array = Array.CreateInstance(element, length);
             string childName = ChildName(field.Name);
-            for (int i = 0; i < ArrayLength; i++)
+            for (int i = 0; i < length; i++)
             {
                 string suffix = " (" + i + ")";
                 array.SetValue(Make(owner, element, field.Name + suffix, childName + suffix, false), i);

@@ -14,10 +14,17 @@ namespace UnityEngine
         /// Frames run since the last Clear.
         public static int FrameCount { get; private set; }
 
+        /// Whether the app is in the background, between Pause(true) and Pause(false).
+        public static bool Paused { get; private set; }
+
         /// One frame: time advances, pending Starts, Updates, resumed coroutines, deferred destroys,
-        /// then end-of-frame coroutines.
+        /// then end-of-frame coroutines. None runs while the app is in the background.
         public static void Step()
         {
+            if (Paused)
+            {
+                return;
+            }
             FrameCount++;
             World.InFrame = true;
             World.AtEndOfFrame = false;
@@ -59,9 +66,11 @@ namespace UnityEngine
             }
         }
 
-        /// Broadcasts OnApplicationPause(paused) to every active and enabled behaviour.
+        /// Broadcasts OnApplicationPause(paused) to every active and enabled behaviour; no frame runs
+        /// until the app is back.
         public static void Pause(bool paused)
         {
+            Paused = paused;
             foreach (MonoBehaviour b in World.Behaviours.ToArray())
             {
                 if (b.m_Awoken && !b.m_Destroyed && b.isActiveAndEnabled)
@@ -71,7 +80,8 @@ namespace UnityEngine
             }
         }
 
-        /// Destroys every object at once, drops coroutines and cached prefabs, and sets time back to 0.
+        /// Destroys every object at once, drops coroutines and cached prefabs, and sets time back to 0
+        /// with the app in the foreground.
         public static void Clear()
         {
             for (int pass = 0; pass < 100 && World.Roots.Count > 0; pass++)
@@ -87,6 +97,7 @@ namespace UnityEngine
             World.PendingDestroy.Clear();
             Placeholders.ClearPrefabs();
             FrameCount = 0;
+            Paused = false;
         }
     }
 
