@@ -186,6 +186,7 @@ public class GameScene : BaseScene
         CurRound = 0;
         LoseFrameIndex = 0;
         FirstBallFrameIndex = 0;
+        IsDidntSwing = true;
         ManBImage.sprite = Stage_ManBSwing[0];
 
         analyticsData = new StageModeAnalyticData();
@@ -922,7 +923,7 @@ public class GameScene : BaseScene
         MissNotificationText.text = "missed!";
         LeanTween.textAlpha(MissNotificationText.rectTransform, 1f, 0.2f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
         {
-            LeanTween.delayedCall(0.5f, () =>
+            LeanTween.delayedCall(MissNotificationText.gameObject, 0.5f, () =>
             {
                 LeanTween.textAlpha(MissNotificationText.rectTransform, 0f, 0.3f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
                 {

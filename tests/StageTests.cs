@@ -52,21 +52,23 @@ public class StageTests
     {
         using (new Game())
         {
+            // A swing on the wrong side loses.
             Game.TapStart();
-            Assert.True(Game.RunUntil(() => Scene.MissNotificationText.text == "too late!", 15));
-            Assert.True(Lose(2));
-            Assert.True(Game.RunUntil(() => Scene.MissNotificationText.text == "too late!", 3));
-            StageModeAnalyticData late = Game.Db.StageModeAnalyticsDataList.Single();
-            Assert.Equal("0", late.DeadAt);
-            Assert.True(late.IsDidntSwing);
-
-            // The tap on the table retries; a swing on the wrong side loses again.
-            Scene.OnClick();
             Assert.True(Game.RunUntil(() => Scene.IsAbleToHitBack, 15));
             Scene.SendMessage(Scene.IsBallFromLeft ? "GoRight" : "GoLeft");
             Assert.True(Lose(5));
-            Assert.True(Game.RunUntil(() => Scene.MissNotificationText.text == "wrong side!", 3));
-            Assert.True(Game.Db.StageModeAnalyticsDataList.Last().IsWrongSide);
+            Assert.True(Game.Db.StageModeAnalyticsDataList.Single().IsWrongSide);
+
+            // The tap on the table retries while "missed!" shows; the untouched serve is too late.
+            PlayerLoop.Run(0.4f);
+            Assert.Equal("missed!", Scene.MissNotificationText.text);
+            Scene.OnClick();
+            Assert.True(Game.RunUntil(() => Scene.MissNotificationText.text == "too late!", 15));
+            Assert.True(Lose(2));
+            StageModeAnalyticData late = Game.Db.StageModeAnalyticsDataList.Last();
+            Assert.Equal("0", late.DeadAt);
+            Assert.True(late.IsDidntSwing);
+            Assert.False(late.IsWrongSide);
             Assert.Equal(1, GameMgr.Instance.CurStageOrder);
         }
     }

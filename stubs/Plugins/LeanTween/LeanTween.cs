@@ -118,7 +118,13 @@ public class LeanTween
     /// <summary>Runs the action once the delay has passed.</summary>
     public static LTDescr delayedCall(float delay, Action callback)
     {
-        return Add(null, delay, null).setOnComplete(callback);
+        return delayedCall(null, delay, callback);
+    }
+
+    /// <summary>Runs the action once the delay has passed, unless the object's tweens are cancelled first.</summary>
+    public static LTDescr delayedCall(GameObject go, float delay, Action callback)
+    {
+        return Add(go, delay, null).setOnComplete(callback);
     }
 
     #endregion
