@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The host's part of a player: loads the first scene and turns typed lines into game time, taps,
-/// clicks and app pauses. Game time runs only when a line asks for it.
+/// clicks, edits and app pauses. Game time runs only when a line asks for it.
 /// </summary>
 public static class Player
 {
@@ -57,8 +57,8 @@ public static class Player
     /// </summary>
     public static string Execute(string line)
     {
-        // send takes up to three words, its argument being the rest of the line; click and show take
-        // the rest of the line as the object's name.
+        // send takes up to three words, its argument being the rest of the line (edit: the field's
+        // name, then its text); click and show take the rest of the line as the object's name.
         string[] words = line.Split((char[])null, 4, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
         {
@@ -78,16 +78,27 @@ public static class Player
                     PlayerLoop.Run(seconds);
                     return string.Empty;
                 case "send":
-                    if (words.Length < 3)
+                case "edit":
+                    bool edit = words[0] == "edit";
+                    if (words.Length < (edit ? 4 : 3))
                     {
-                        return "usage: send OBJECT METHOD [ARG]\n";
+                        return edit ? "usage: edit OBJECT METHOD FIELD [TEXT]\n" : "usage: send OBJECT METHOD [ARG]\n";
                     }
                     GameObject target = GameObject.Find(words[1]);
                     if (target == null)
                     {
                         return "no active object named " + words[1] + "\n";
                     }
-                    if (words.Length == 4)
+                    if (edit)
+                    {
+                        // An input field ends its edit: the handler gets a Text named FIELD holding TEXT.
+                        string[] field = words[3].Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+                        Text input = new GameObject(field[0]).AddComponent<Text>();
+                        input.text = field.Length == 2 ? field[1].Trim() : string.Empty;
+                        target.SendMessage(words[2], input, SendMessageOptions.RequireReceiver);
+                        UnityEngine.Object.Destroy(input.gameObject);
+                    }
+                    else if (words.Length == 4)
                     {
                         target.SendMessage(words[2], words[3].Trim(), SendMessageOptions.RequireReceiver);
                     }
@@ -113,7 +124,7 @@ public static class Player
                     GameObject shown = GameObject.Find(rest);
                     return shown == null ? "no active object named " + rest + "\n" : Show(shown);
                 default:
-                    return "unknown command: " + words[0] + " (wait, send, click, pause, resume, show)\n";
+                    return "unknown command: " + words[0] + " (wait, send, edit, click, pause, resume, show)\n";
             }
         }
         catch (Exception e)

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class StageTests
@@ -169,13 +168,11 @@ public class StageTests
         {
             GameScene scene = Scene;
             OnScreenTuner overlay = scene.OnScreenTuner;
-            Text field = new GameObject("LeftFastPlayerHitBackStartFrame").AddComponent<Text>();
-            field.text = "8";
-            overlay.OnEndEdit(field);
+            // The host ends an edit in the overlay's field as the input field does.
+            Player.Execute("edit OnScreenTuner OnEndEdit LeftFastPlayerHitBackStartFrame 8");
             Assert.Equal(8, GameMgr.Instance.LeftFastPlayerHitBackStartFrame);
             Assert.Equal("FastLeft : 8  11", overlay.LeftFastValueText.text);
-            field.text = string.Empty;
-            overlay.OnEndEdit(field);
+            Player.Execute("edit OnScreenTuner OnEndEdit LeftFastPlayerHitBackStartFrame");
             Assert.Equal(8, GameMgr.Instance.LeftFastPlayerHitBackStartFrame);
 
             var speeds = new System.Collections.Generic.List<string>();
