@@ -46,6 +46,10 @@ public static class TechExtension
             return;
         }
 
+        // The share URL is read before the lock is taken, so a URL that is not absolute throws with
+        // the lock still free. An empty one shares no link.
+        var shareUri = string.IsNullOrEmpty(shareUrl) ? null : new Uri(shareUrl);
+
         localImageFilePath = filePath;
         // Produces a path like "<userGuid>/2024_01_31_09_05_07.png" from UTC time, at one-second
         // resolution.
@@ -59,7 +63,7 @@ public static class TechExtension
         if (string.IsNullOrEmpty(toFrendId))
         {
             FB.ShareLink(
-                new Uri(shareUrl),
+                shareUri,
                 title,
                 description,
                 string.IsNullOrEmpty(ogfileBaseUrl) ? null : new Uri(ogfileBaseUrl),
@@ -70,7 +74,7 @@ public static class TechExtension
         {
             FB.FeedShare(
                 toFrendId,
-                new Uri(shareUrl),
+                shareUri,
                 string.Empty,
                 title,
                 description,
