@@ -11,7 +11,7 @@ public static class GameObjectRoutes {
 		string json = "[";
 		var objs = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
 		foreach (var obj in objs) {
-			json += string.Format("\"{0}\", ", obj.name);
+			json += string.Format("\"{0}\", ", obj.name.Replace("\\", "\\\\").Replace("\"", "\\\""));
 		}
 		json = json.TrimEnd(new char[]{',', ' '}) + "]";
 		context.Response.WriteString(json, "application/json");
