@@ -689,8 +689,9 @@ public class GameScene : BaseScene
             }
         }
         // A swing on the correct side before the window opens is recorded as early. PlayerLoseAnim
-        // shows this text only if it is still set at that point.
-        if (!isLose && CurSpriteIndex >= 0 && IsPlayerAtLeft == IsBallFromLeft && !IsAbleToHitBack && CurSpriteIndex <= PlayerHitBackStartFrame)
+        // shows this text only if it is still set at that point. CurSpriteIndex stays 0 during the
+        // serve, whose window opens once FirstBallFrameIndex passes 6 (i == 6 in StartBallAnim).
+        if (!isLose && CurSpriteIndex >= 0 && IsPlayerAtLeft == IsBallFromLeft && !IsAbleToHitBack && CurSpriteIndex <= PlayerHitBackStartFrame && FirstBallFrameIndex <= 6)
         {
             MissNotificationText.text = "too early!";
         }

@@ -631,8 +631,9 @@ public class GameSceneEndless : BaseScene
             Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.PingPongPlayer);
         }
         // A same-side swing before the window opens sets the "too early" text; PlayerLoseAnim only
-        // writes "too late" when this text is still empty.
-        if (!isLose && CurSpriteIndex >= 0 && IsPlayerAtLeft == IsBallFromLeft && !IsAbleToHitBack && CurSpriteIndex <= PlayerHitBackStartFrame)
+        // writes "too late" when this text is still empty. CurSpriteIndex stays 0 during the serve,
+        // whose window opens once FirstBallFrameIndex passes 6 (s == 6 in StartBallAnim).
+        if (!isLose && CurSpriteIndex >= 0 && IsPlayerAtLeft == IsBallFromLeft && !IsAbleToHitBack && CurSpriteIndex <= PlayerHitBackStartFrame && FirstBallFrameIndex <= 6)
         {
             MissNotificationText.text = "too early!";
         }
