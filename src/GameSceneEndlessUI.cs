@@ -93,6 +93,7 @@ public class GameSceneEndlessUI : MonoBehaviour
                     {
                         TechMgr.Datastore.GameDb.isPlayerKnowTheRule = false;
                         TechMgr.Datastore.GameDb.isPlayTableTennisSurveyShow = true;
+                        TechMgr.Datastore.SaveGameDbToDisk();
                         OnLetsFightBtnClick();
                     }));
                 }
@@ -102,12 +103,12 @@ public class GameSceneEndlessUI : MonoBehaviour
                     {
                         TechMgr.Datastore.GameDb.isPlayerKnowTheRule = true;
                         TechMgr.Datastore.GameDb.isPlayTableTennisSurveyShow = true;
+                        TechMgr.Datastore.SaveGameDbToDisk();
                         OnLetsFightBtnClick();
                     }));
                 }
                 // This runs when the first alert is dismissed, before the second alert's callback
-                // sets the flags. The second callback does not save, so the saved flags may lag
-                // until the next SaveGameDbToDisk.
+                // sets the flags; that callback saves them again.
                 TechMgr.Datastore.SaveGameDbToDisk();
             }));
         }

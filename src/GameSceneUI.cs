@@ -222,6 +222,7 @@ public class GameSceneUI : MonoBehaviour
                      {
                          TechMgr.Datastore.GameDb.isPlayerKnowTheRule = false;
                          TechMgr.Datastore.GameDb.isPlayTableTennisSurveyShow = true;
+                         TechMgr.Datastore.SaveGameDbToDisk();
                          OnLetsFightBtnClick();
                      });
                  }
@@ -231,11 +232,12 @@ public class GameSceneUI : MonoBehaviour
                      {
                          TechMgr.Datastore.GameDb.isPlayerKnowTheRule = true;
                          TechMgr.Datastore.GameDb.isPlayTableTennisSurveyShow = true;
+                         TechMgr.Datastore.SaveGameDbToDisk();
                          OnLetsFightBtnClick();
                      });
                  }
                  // This save runs as soon as the first answer is given, before the follow-up alert
-                 // sets its flags. Those flags reach disk only through a later save.
+                 // sets its flags; that alert's callback saves them again.
                  TechMgr.Datastore.SaveGameDbToDisk();
              });
         }
