@@ -260,14 +260,14 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 		if (www.text == updateSuccessRespondMsg)
 		{
 			if (m_logEnabled) Debug.Log ("[OGAnalytics].PostDataToServer: Posting data now ... successful. Server responds: " + www.text);
+			m_autoDb.numOfTimesDataUploaded ++;
 		}
 		else
 		{
 			if (m_logEnabled) Debug.Log ("[OGAnalytics].PostData: error = " + www.error + ", text = " + www.text);
 		}
+		www.Dispose();
 		isPostingData = false;
-
-		m_autoDb.numOfTimesDataUploaded ++;
 	}
 
 	public override void _RegisterBackdoor()
@@ -503,6 +503,9 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 				{
 				case null:
 				case "":
+					if (this.onReplayEventDelegate != null) {
+						this.onReplayEventDelegate (action.o, action.m, null);
+					}
 					go.SendMessage (action.m, null);
 					break;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -114,7 +115,8 @@ public class AnalyticsTests
     }
 
     /// <summary>
-    /// A post to an unreachable server ends with its error, and the next post is not refused.
+    /// A post to an unreachable server ends with its error, and the next post is not refused;
+    /// neither counts as an upload.
     /// </summary>
     [Fact]
     public void FailedPostEndsAndTheNextPostGoesOut()
@@ -136,9 +138,9 @@ public class AnalyticsTests
             {
                 Console.SetOut(stdout);
             }
-            Assert.Matches(@"PostData: error = [^,]+, text", log.ToString());
+            Assert.Equal(2, Regex.Matches(log.ToString(), @"PostData: error = [^,]+, text").Count);
             Assert.DoesNotContain("currently posting", log.ToString());
-            Assert.Equal(2, AutoDb.numOfTimesDataUploaded);
+            Assert.Equal(0, AutoDb.numOfTimesDataUploaded);
         }
     }
 }

@@ -9,7 +9,7 @@ using System.Text;
 namespace UnityEngine
 {
     /// The request has finished when the constructor returns; yielding it resumes the next frame.
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler { UseProxy = false })
         {
@@ -76,6 +76,13 @@ namespace UnityEngine
         public string error { get; private set; }
         public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
+
+        /// Drops the body; the request itself ended in the constructor.
+        public void Dispose()
+        {
+            bytes = new byte[0];
+            text = string.Empty;
+        }
 
         /// The first UNITY_HOSTS entry ("from=to,from=to") whose prefix the URL starts with swaps it.
         static string Rewrite(string url)
