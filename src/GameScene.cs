@@ -154,7 +154,7 @@ public class GameScene : BaseScene
     public Image ManBLeftLoseImage;
     public Image ManBRightLoseImage;
 
-    private Image CurTailMovementTmp;
+    private Image curRoundTrailImage;
 
     public Text CurSetText;
 
@@ -333,7 +333,7 @@ public class GameScene : BaseScene
 
                 LeftSlowBallTrailImage.gameObject.SetActive(true);
                 BallTrailImage = LeftSlowBallTrailImage;
-                CurTailMovementTmp = LeftSlowBallTrailImage;
+                curRoundTrailImage = LeftSlowBallTrailImage;
             }
             else
             {
@@ -347,7 +347,7 @@ public class GameScene : BaseScene
                 BallTrailImage = LeftFastBallTrailImage;
                 BallTrailImage.enabled = true;
 
-                CurTailMovementTmp = LeftFastBallTrailImage;
+                curRoundTrailImage = LeftFastBallTrailImage;
             }
         }
         else
@@ -366,7 +366,7 @@ public class GameScene : BaseScene
 
                 RightSlowBallTrailImage.gameObject.SetActive(true);
                 BallTrailImage = RightSlowBallTrailImage;
-                CurTailMovementTmp = RightSlowBallTrailImage;
+                curRoundTrailImage = RightSlowBallTrailImage;
             }
             else
             {
@@ -379,7 +379,7 @@ public class GameScene : BaseScene
 
                 RightFastBallTrailImage.gameObject.SetActive(true);
                 BallTrailImage = RightFastBallTrailImage;
-                CurTailMovementTmp = RightFastBallTrailImage;
+                curRoundTrailImage = RightFastBallTrailImage;
             }
 
             // A reminder flashes for 0.4 s only for balls coming from the right.
@@ -678,15 +678,8 @@ public class GameScene : BaseScene
             IsHitBack = true;
             CurSpriteIndex = PLayerHitBackEndFrame;
 
-            TurnOnTrailImage(CurTailMovementTmp);
-            if (RemainGoal == 1)
-            {
-                GameMgr.Instance.Audios.PlaySfx(GameMgr.Instance.Audios.PingPongPlayer);
-            }
-            else
-            {
-                GameMgr.Instance.Audios.PlaySfx(GameMgr.Instance.Audios.PingPongPlayer);
-            }
+            TurnOnTrailImage(curRoundTrailImage);
+            GameMgr.Instance.Audios.PlaySfx(GameMgr.Instance.Audios.PingPongPlayer);
         }
         // A swing on the correct side before the window opens is recorded as early. PlayerLoseAnim
         // shows this text only if it is still set at that point. CurSpriteIndex stays 0 during the
@@ -920,7 +913,7 @@ public class GameScene : BaseScene
             MissNotificationText.enabled = true;
         }
         // Shows "missed!" first, then fades back to the saved reason text.
-        string MissNotificationTmp = MissNotificationText.text;
+        string missReasonText = MissNotificationText.text;
         MissNotificationText.text = "missed!";
         LeanTween.textAlpha(MissNotificationText.rectTransform, 1f, 0.2f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
         {
@@ -928,7 +921,7 @@ public class GameScene : BaseScene
             {
                 LeanTween.textAlpha(MissNotificationText.rectTransform, 0f, 0.3f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
                 {
-                    MissNotificationText.text = MissNotificationTmp;
+                    MissNotificationText.text = missReasonText;
                     LeanTween.textAlpha(MissNotificationText.rectTransform, 1f, 0.3f).setEase(LeanTweenType.easeOutSine);
                 });
             });
@@ -1050,11 +1043,11 @@ public class GameScene : BaseScene
         BallTrailImage.sprite = NothingSprite;
         // The old panel slides out and is parked off-screen to the right. The other panel becomes
         // current and is moved to the back, ready to slide in.
-        GameObject tmp = MainImageTmp.gameObject;
-        LeanTween.moveLocalX(tmp, -2000, 0.7f).setEase(LeanTweenType.easeInBack).setOnComplete(() =>
+        GameObject oldMainImage = MainImageTmp.gameObject;
+        LeanTween.moveLocalX(oldMainImage, -2000, 0.7f).setEase(LeanTweenType.easeInBack).setOnComplete(() =>
         {
             RemainBallImage.gameObject.SetActive(true);
-            tmp.transform.localPosition = new Vector3(2000f, 161f, 0f);
+            oldMainImage.transform.localPosition = new Vector3(2000f, 161f, 0f);
         });
 
         ChangeMainImage();

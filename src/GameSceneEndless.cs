@@ -161,9 +161,9 @@ public class GameSceneEndless : BaseScene
     public Image ManBLeftLoseImage;
     public Image ManBRightLoseImage;
 
-    private Image CurTailMovementTmp = null;
+    private Image curRoundTrailImage = null;
     private EndlessSetsDataObj curSetsDataObj = null;
-    private int bgColorIndex = 0;
+    private int loseCount = 0;
     private string[] colorList = new string[5] { "FFCB39", "2EEDC8", "FF7DA8", "64A3FF", "69DEF9" };
     private WaitForSeconds BallTrailAnimDelay = new WaitForSeconds(0.065f);
     private WaitForSeconds ManBSwingAnimDelay = new WaitForSeconds(0.04f);
@@ -387,7 +387,7 @@ public class GameSceneEndless : BaseScene
                 TouchTableFrame = LeftSlowTouchTableFrame;
                 LeftSlowBallTrailImage.gameObject.SetActive(true);
                 BallTrailImage = LeftSlowBallTrailImage;
-                CurTailMovementTmp = LeftSlowBallTrailImage;
+                curRoundTrailImage = LeftSlowBallTrailImage;
             }
             else
             {
@@ -398,7 +398,7 @@ public class GameSceneEndless : BaseScene
                 LeftFastBallTrailImage.gameObject.SetActive(true);
                 BallTrailImage = LeftFastBallTrailImage;
                 BallTrailImage.enabled = true;
-                CurTailMovementTmp = LeftFastBallTrailImage;
+                curRoundTrailImage = LeftFastBallTrailImage;
             }
         }
         else
@@ -413,7 +413,7 @@ public class GameSceneEndless : BaseScene
                 TouchTableFrame = RightSlowTouchTableFrame;
                 RightSlowBallTrailImage.gameObject.SetActive(true);
                 BallTrailImage = RightSlowBallTrailImage;
-                CurTailMovementTmp = RightSlowBallTrailImage;
+                curRoundTrailImage = RightSlowBallTrailImage;
             }
             else
             {
@@ -423,7 +423,7 @@ public class GameSceneEndless : BaseScene
                 TouchTableFrame = RightFastTouchTableFrame;
                 RightFastBallTrailImage.gameObject.SetActive(true);
                 BallTrailImage = RightFastBallTrailImage;
-                CurTailMovementTmp = RightFastBallTrailImage;
+                curRoundTrailImage = RightFastBallTrailImage;
             }
 
             // The reminder dialog is shown only for balls from the right, and hidden after 0.4 s.
@@ -627,7 +627,7 @@ public class GameSceneEndless : BaseScene
             // Jumping the index to the window end makes the next trail frame settle the hit at
             // once instead of waiting for the rest of the window.
             CurSpriteIndex = PLayerHitBackEndFrame;
-            TurnOnTrailImage(CurTailMovementTmp);
+            TurnOnTrailImage(curRoundTrailImage);
             Singleton<GameMgr>.Instance.Audios.PlaySfx(Singleton<GameMgr>.Instance.Audios.PingPongPlayer);
         }
         // A same-side swing before the window opens sets the "too early" text; PlayerLoseAnim only
@@ -759,13 +759,13 @@ public class GameSceneEndless : BaseScene
         });
 
         yield return new WaitForSeconds(0.75f);
-        bgColorIndex++;
+        loseCount++;
         LeanTween.moveLocalX(MainImageTmp.gameObject, -2000, 0.5f).setEase(LeanTweenType.easeInBack);
         LeanTween.moveLocalX(ManAImage.gameObject, -2000, 0.5f).setEase(LeanTweenType.easeInBack);
         LeanTween.moveLocalX(ManAWinLoseImage.gameObject, -2000, 0.5f).setEase(LeanTweenType.easeInBack);
         // The background colour moves to the next one only once every five losses, and the cycle
         // repeats after five colours; for example loss 5 gives index 1.
-        LeanTween.color(BgImage.rectTransform, OGGameUtil.HexToColor(colorList[(bgColorIndex / 5) % 5]), 0.45f).setEase(LeanTweenType.easeInOutSine);
+        LeanTween.color(BgImage.rectTransform, OGGameUtil.HexToColor(colorList[(loseCount / 5) % colorList.Length]), 0.45f).setEase(LeanTweenType.easeInOutSine);
         LeanTween.delayedCall(0.9f, () =>
         {
             // Parked at x = 2000 on the right, so MovePlayerBack can slide it in to 0 from that
@@ -838,10 +838,10 @@ public class GameSceneEndless : BaseScene
     {
         yield return new WaitForSeconds(0.5f);
         BallTrailImage.sprite = NothingSprite;
-        GameObject tmp = MainImageTmp.gameObject;
-        LeanTween.moveLocalX(tmp, -2000, 0.7f).setEase(LeanTweenType.easeInBack).setOnComplete(() =>
+        GameObject oldMainImage = MainImageTmp.gameObject;
+        LeanTween.moveLocalX(oldMainImage, -2000, 0.7f).setEase(LeanTweenType.easeInBack).setOnComplete(() =>
         {
-            tmp.transform.localPosition = new Vector3(2000, 0, 0);
+            oldMainImage.transform.localPosition = new Vector3(2000, 0, 0);
         });
         ChangeMainImage();
         yield return new WaitForSeconds(0.5f);

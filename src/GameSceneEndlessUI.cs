@@ -542,22 +542,22 @@ public class GameSceneEndlessUI : MonoBehaviour
         yield return null;
     }
 
-    public IEnumerator ResultScoreCountUpAnim(int _score)
+    public IEnumerator ResultScoreCountUpAnim(int score)
     {
         Result_ScoreText.text = "0";
         // The count-up starts at most 30 below the final score. With 0.05 s per step, any score
         // takes at most about 1.5 s after the 0.45 s wait. Example: 112 counts from 82 to 112. A
         // score of 0 or less just shows "0".
-        int tmp = _score - 30;
-        if (tmp < 0 )
+        int shownScore = score - 30;
+        if (shownScore < 0 )
         {
-            tmp = 0;
+            shownScore = 0;
         }
         yield return new WaitForSeconds(0.45f);
-        while (tmp < _score)
+        while (shownScore < score)
         {
-            tmp ++;
-            Result_ScoreText.text = tmp + string.Empty;
+            shownScore ++;
+            Result_ScoreText.text = shownScore + string.Empty;
             yield return ResultScoreCountUpDelay;
         }
 

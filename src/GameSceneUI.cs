@@ -116,7 +116,7 @@ public class GameSceneUI : MonoBehaviour
     private WaitForSeconds TutorialBallTrailFrameInterval = new WaitForSeconds(0.06f);
     private WaitForSeconds TutorialBallTrailFrameIntervalSlow = new WaitForSeconds(0.072f);
 
-    private WaitForEndOfFrame TutotrialWaitEndOfFrameDelay = new WaitForEndOfFrame();
+    private WaitForEndOfFrame TutorialWaitEndOfFrameDelay = new WaitForEndOfFrame();
     private WaitForSeconds ManBSwingAnimDelay = new WaitForSeconds(0.06f);
     #endregion
 
@@ -721,7 +721,7 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
         // timeout.
         while (!Tutorial_FirstTutorialPass)
         {
-            yield return TutotrialWaitEndOfFrameDelay;
+            yield return TutorialWaitEndOfFrameDelay;
         }
 
         m_GameScene.TurnOnTrailImage(m_GameScene.LeftFastBallTrailImage);
@@ -760,7 +760,7 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
         StartCoroutine("Tutorial_ShowTutorialFinger");
         while (!Tutorial_SecondTutorialPass)
         {
-            yield return TutotrialWaitEndOfFrameDelay;
+            yield return TutorialWaitEndOfFrameDelay;
         }
 
         m_GameScene.TurnOnTrailImage(m_GameScene.RightFastBallTrailImage);
@@ -819,7 +819,7 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
         Tutorial_LittleMissionStart = true;
         while (!Tutorial_LittleMissionPass)
         {
-            yield return TutotrialWaitEndOfFrameDelay;
+            yield return TutorialWaitEndOfFrameDelay;
         }
         // With the mission passed, Tutorial_RemainGoal is 0, so all five cover icons pulse.
         for (int cnt = 0; cnt < 5-Tutorial_RemainGoal; cnt++)
@@ -856,14 +856,14 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
         LeanTween.textAlpha(Tutorial_GreatText.rectTransform,0,0.5f);
         m_GameScene.BallTrailImage.sprite = m_GameScene.NothingSprite;
 
-        GameObject tmp = m_GameScene.MainImageTmp.gameObject;
+        GameObject oldMainImage = m_GameScene.MainImageTmp.gameObject;
 
-        LeanTween.moveLocalX(tmp, -2000, 0.7f).setEase(LeanTweenType.easeInBack).setOnComplete(() =>
+        LeanTween.moveLocalX(oldMainImage, -2000, 0.7f).setEase(LeanTweenType.easeInBack).setOnComplete(() =>
         {
             m_GameScene.RemainBallImage.gameObject.SetActive(true);
             // The old main image is parked off screen to the right after sliding out.
-            tmp.transform.localPosition = new Vector3(2000, 161, 0);
-            tmp.transform.Find("StageOrder Text").GetComponent<Text>().enabled = true;
+            oldMainImage.transform.localPosition = new Vector3(2000, 161, 0);
+            oldMainImage.transform.Find("StageOrder Text").GetComponent<Text>().enabled = true;
 
         });
         m_GameScene.ChangeMainImage();

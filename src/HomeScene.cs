@@ -15,7 +15,7 @@ public class HomeScene : BaseScene
 	/// One cached instance is yielded on every count-up tick, so the loop allocates no new wait
 	/// object per step.
 	/// </summary>
-	WaitForSeconds ResultScoreCountUpDelay = new WaitForSeconds(0.035f);
+	WaitForSeconds CountUpDelay = new WaitForSeconds(0.035f);
 	#endregion
 
 	#region Unity Callbacks
@@ -67,17 +67,17 @@ public class HomeScene : BaseScene
     /// </summary>
     IEnumerator CountingAnim()
     {
-		int _score = 50;
+		int score = 50;
 		NumberText.text = "0";
-		int tmp = _score - 30;
-		if (tmp < 0) tmp = 0;
+		int shownScore = score - 30;
+		if (shownScore < 0) shownScore = 0;
 
 		yield return new WaitForSeconds(0.45f);
-		while (tmp < _score)
+		while (shownScore < score)
 		{
-			tmp++;
-			NumberText.text = tmp.ToString();
-			yield return ResultScoreCountUpDelay;
+			shownScore++;
+			NumberText.text = shownScore.ToString();
+			yield return CountUpDelay;
 		}
 	}
 #endregion

@@ -498,7 +498,7 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 					continue;
 				}
 
-				bool isConverionFailed = false;
+				bool isConversionFailed = false;
 				switch(action.y)
 				{
 				case null:
@@ -517,7 +517,7 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 						}
 						go.SendMessage (action.m, intValue, SendMessageOptions.RequireReceiver);
 					} else {
-						isConverionFailed = true;
+						isConversionFailed = true;
 					}
 					break;
 
@@ -529,19 +529,19 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 						}
 						go.SendMessage (action.m, longValue, SendMessageOptions.RequireReceiver);
 					} else {
-						isConverionFailed = true;
+						isConversionFailed = true;
 					}
 					break;
 
 				case "d":
-					double dobuleValue;
-					if (double.TryParse (action.v, out dobuleValue)) {
+					double doubleValue;
+					if (double.TryParse (action.v, out doubleValue)) {
 						if (this.onReplayEventDelegate != null) {
-							this.onReplayEventDelegate (action.o, action.m, dobuleValue);
+							this.onReplayEventDelegate (action.o, action.m, doubleValue);
 						}
-						go.SendMessage (action.m, dobuleValue, SendMessageOptions.RequireReceiver);
+						go.SendMessage (action.m, doubleValue, SendMessageOptions.RequireReceiver);
 					} else {
-						isConverionFailed = true;
+						isConversionFailed = true;
 					}
 					break;
 
@@ -553,7 +553,7 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 						}
 						go.SendMessage (action.m, floatValue, SendMessageOptions.RequireReceiver);
 					} else {
-						isConverionFailed = true;
+						isConversionFailed = true;
 					}
 					break;
 
@@ -565,7 +565,7 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 						}
 						go.SendMessage (action.m, boolValue, SendMessageOptions.RequireReceiver);
 					} else {
-						isConverionFailed = true;
+						isConversionFailed = true;
 					}
 					break;
 
@@ -577,7 +577,7 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 					break;
 				}
 				if (m_logEnabled) {
-					if (!isConverionFailed)
+					if (!isConversionFailed)
 						Debug.Log ("[OGAnalytics].PlaybackCoroutine() :: Executed event: GameObject=[ " + action.o + " ], Method=[ " + action.m + " ], value [ " + (action.v == null ? "null" : action.v) + " ], type [ " + (action.y == null ? "null" : action.y) + " ].");
 					else
 						Debug.Log ("ERROR: [OGAnalytics].PlaybackCoroutine() :: Executed event: GameObject=[ " + action.o + " ], Method=[ " + action.m + " ], Fail to convert value [ " + (action.v == null ? "null" : action.v) + " ] to type [ " + (action.y == null ? "null" : action.y) + " ]. Please check.");
@@ -634,7 +634,7 @@ public class OGAnalytics : BasePlugin , IOGAnalytics
 	}
 
 	[CUDLR.Command ("rp", "Replays the Recorded Actions", true)]
-	public static void PrintGameObject(string[] args)
+	public static void ReplayRecordedActions(string[] args)
 	{
 		if (args.Length < 1)
 		{

@@ -46,7 +46,7 @@ public class Scenes : MonoBehaviour
 
     public void PopupAndHideScene<T>() where T : BaseScene
     {
-        StartCoroutine(WaitPopupAnidHideSnene<T>());
+        StartCoroutine(WaitAndPopupHiddenScene<T>());
     }
 
     /// <summary>
@@ -140,7 +140,7 @@ public class Scenes : MonoBehaviour
     /// Loads the prefab with its canvas hidden so it is ready for later use; an existing instance
     /// is shown instead.
     /// </summary>
-    IEnumerator WaitPopupAnidHideSnene<T>() where T : BaseScene
+    IEnumerator WaitAndPopupHiddenScene<T>() where T : BaseScene
     {
         yield return new WaitForEndOfFrame();
         var scene = FindObjectOfType<T>();

@@ -14,13 +14,13 @@ public static class TechExtension
     /// ShareCustomImage
     /// </summary>
     /// <param name="ogfb"></param>
-    /// <param name="toFrendId"></param>
+    /// <param name="toFriendId"></param>
     /// <param name="title"></param>
     /// <param name="description"></param>
     /// <param name="shareUrl"></param>
     /// <param name="filePath"></param>
     public static void ShareCustomImage(this OGFacebook ogfb,
-                                        string toFrendId = "",
+                                        string toFriendId = "",
                                         string title = "",
                                         string description = "",
                                         string shareUrl = "",
@@ -57,35 +57,35 @@ public static class TechExtension
 
         // The download URL is built before the file exists and goes into the share; the file is
         // only uploaded in the callback.
-        var ogfileBaseUrl = TechMgr.GoogleStorage.DownloadFileUrl("ogfacebook", serverImageFileName);
+        var imageDownloadUrl = TechMgr.GoogleStorage.DownloadFileUrl("ogfacebook", serverImageFileName);
 
         // An empty friend id uses a link share; otherwise a feed share targets that friend.
-        if (string.IsNullOrEmpty(toFrendId))
+        if (string.IsNullOrEmpty(toFriendId))
         {
             FB.ShareLink(
                 shareUri,
                 title,
                 description,
-                string.IsNullOrEmpty(ogfileBaseUrl) ? null : new Uri(ogfileBaseUrl),
-                ShareCustomImage
+                string.IsNullOrEmpty(imageDownloadUrl) ? null : new Uri(imageDownloadUrl),
+                OnShareCustomImageResult
             );
         }
         else
         {
             FB.FeedShare(
-                toFrendId,
+                toFriendId,
                 shareUri,
                 string.Empty,
                 title,
                 description,
-                string.IsNullOrEmpty(ogfileBaseUrl) ? null : new Uri(ogfileBaseUrl),
+                string.IsNullOrEmpty(imageDownloadUrl) ? null : new Uri(imageDownloadUrl),
                 string.Empty,
-                ShareCustomImage
+                OnShareCustomImageResult
             );
         }
     }
 
-    static void ShareCustomImage(IResult result)
+    static void OnShareCustomImageResult(IResult result)
     {
         // On error the lock is released without uploading.
         if(TechMgr.Facebook.IsFBResultGetError(result,"[TechExtension-FB].ShareCustomImage"))
@@ -111,7 +111,7 @@ public static class TechExtension
                                                    serverImageFileName.Replace("/","%2F"), 
                                                    "ogfacebook",
                                                    true,
-                                                   (isSuccess, Url) =>
+                                                   (isSuccess, url) =>
                                                    {
                                                        // The lock is released whether the upload succeeded
                                                        // or failed.

@@ -10,7 +10,7 @@ public class Tuner
 {
     public string EnemyName = string.Empty;
 
-    int whichOneToUse = 1;
+    int tuningSetNumber = 1;
     LevelDatas levelDatas;
     GroupData groupData;
     GroupJson groupJson;
@@ -34,12 +34,12 @@ public class Tuner
 
     public void SetWhichOneToUse(int setNumber)
     {
-        whichOneToUse = setNumber;
+        tuningSetNumber = setNumber;
     }
 
     public void Init()
     {
-        levelDatas = LoadJson<LevelDatas>("LevelDatas/" + LevelDatasName(whichOneToUse));
+        levelDatas = LoadJson<LevelDatas>("LevelDatas/" + LevelDatasName(tuningSetNumber));
         groupData = LoadJson<GroupData>("GroupData");
         groupJson = LoadJson<GroupJson>("GroupJson");
     }
@@ -52,7 +52,7 @@ public class Tuner
         var data = levelDatas.LevelDataList.Find(d => d.StageOrder == stageOrder);
         if (data == null)
         {
-            Debug.LogWarning("[Tuner] " + LevelDatasName(whichOneToUse) + " has no stage " + stageOrder);
+            Debug.LogWarning("[Tuner] " + LevelDatasName(tuningSetNumber) + " has no stage " + stageOrder);
             return;
         }
         curLevelData = data;
