@@ -172,8 +172,8 @@ public class AnalyticsAutoDB {
         }
         language = OGPlatform.LanguageName;
         totalAppTimeInSeconds = (int)TechMgr.Stats.db.appTimeInSeconds;
-        numOfDaysInstalled = (int)TechMgr.Stats.db.numOfDaysInstalled;
-        numOfDaysActive = (int)TechMgr.Stats.db.numOfDaysActive;
+        numOfDaysInstalled = TechMgr.Stats.db.numOfDaysInstalled;
+        numOfDaysActive = TechMgr.Stats.db.numOfDaysActive;
         firstActivityAt = TechMgr.Stats.db.dateTimeFirstActive.ToString("u");
         lastActivityAt = TechMgr.Stats.db.dateTimeLastActive.ToString("u");
         // Each version code is recorded once, in the order it was first uploaded.

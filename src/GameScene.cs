@@ -235,9 +235,9 @@ public class GameScene : BaseScene
         MissNotificationText.text = string.Empty;
         // Background colour changes every 5 stages and wraps through the 5 entries: stage 12 gives
         // (12 / 5) % 5 = 2, stage 27 gives 5 % 5 = 0.
-        BgImage.color = OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % 5]);
-        ManBLeftTouchGroundNotification.SetMaskColor(OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % 5]));
-        ManBRightTouchGroundNotification.SetMaskColor(OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % 5]));
+        BgImage.color = OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % colorList.Length]);
+        ManBLeftTouchGroundNotification.SetMaskColor(OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % colorList.Length]));
+        ManBRightTouchGroundNotification.SetMaskColor(OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % colorList.Length]));
 
         GameSceneUI.HideFingerTouch();
     }
@@ -415,7 +415,7 @@ public class GameScene : BaseScene
             // hit window opens. BallTrailAnimDelay is rebuilt in the callback because the
             // coroutine yields that cached object, so changing FrameInterval alone would not
             // change the pace.
-            LeanTween.delayedCall(0.060f * (PlayerHitBackStartFrame - 2), () =>
+            LeanTween.delayedCall(FrameInterval * (PlayerHitBackStartFrame - 2), () =>
             {
                 FrameInterval = 0.03f;
                 BallTrailAnimDelay = new WaitForSeconds(FrameInterval);
@@ -1099,7 +1099,7 @@ public class GameScene : BaseScene
             NumOfRemainBallText.color = OGGameUtil.HexToColor("16161600");
             RemainBallImage.color = OGGameUtil.HexToColor("16161600");
             StageOrderText.text = GameMgr.Instance.CurStageOrder + "";
-            BgImage.color = OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % 5]);
+            BgImage.color = OGGameUtil.HexToColor(colorList[(CurStageOrder / 5) % colorList.Length]);
 
             yield return new WaitForSeconds(1f);
             // Starts the next stage automatically, because isGameStart is false after Reset.

@@ -442,7 +442,7 @@ public class GameSceneEndless : BaseScene
         else if (CurRoundData.SpeedType == SpeedType.ImpulseEaseIn)
         {
             FrameInterval = 0.06f;
-            LeanTween.delayedCall(0.06f * (PlayerHitBackStartFrame - 2), () =>
+            LeanTween.delayedCall(FrameInterval * (PlayerHitBackStartFrame - 2), () =>
             {
                 FrameInterval = 0.037f;
                 BallTrailAnimDelay = new WaitForSeconds(FrameInterval);

@@ -164,7 +164,7 @@ public class GameSceneEndlessUI : MonoBehaviour
                     // faded, then hides the whole home group.
                     TableImage.enabled = false;
                     m_GameScene.TableImage.enabled = true;
-                    HomeGroup.gameObject.SetActive(false);
+                    HomeGroup.SetActive(false);
                 });
             });
             // From stage 3 on the tutorial is skipped. GameStart uses the same threshold and goes
@@ -192,7 +192,7 @@ public class GameSceneEndlessUI : MonoBehaviour
         {
             m_GameScene.BestScoreText.enabled = false;
             TutorialGroup.SetActive(true);
-            LeanTween.moveLocalY(TutorialPhoneGroup.gameObject, -845, 0.5f).setEase(LeanTweenType.easeOutQuint).setOnComplete(()=>
+            LeanTween.moveLocalY(TutorialPhoneGroup, -845, 0.5f).setEase(LeanTweenType.easeOutQuint).setOnComplete(()=>
             {
                 StartCoroutine("TutorialAnim");
                 // The tutorial loops for 4 s, the phone slides out over 0.4 s, and Ready/Fight
@@ -200,7 +200,7 @@ public class GameSceneEndlessUI : MonoBehaviour
                 LeanTween.delayedCall(4.0f, () =>
                 { 
                     StopCoroutine("TutorialAnim");
-                    LeanTween.moveLocalY(TutorialPhoneGroup.gameObject, -1800, 0.4f).setOnComplete(() =>
+                    LeanTween.moveLocalY(TutorialPhoneGroup, -1800, 0.4f).setOnComplete(() =>
                     {
                         TutorialGroup.SetActive(false);
 
@@ -245,14 +245,14 @@ public class GameSceneEndlessUI : MonoBehaviour
             LeanTween.scale(Result_RateUsBtnImage.gameObject, Result_RateUsBtnImage.gameObject.transform.localScale * 1.1f, 0.15f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
             {
                 LeanTween.scale(Result_RateUsBtnImage.gameObject, Vector2.zero, 0.3f);
-            });;
+            });
         });
         LeanTween.delayedCall(0.08f, () =>
         {
             LeanTween.scale(Result_HomeBtnImage.gameObject, Result_HomeBtnImage.gameObject.transform.localScale * 1.1f, 0.15f).setEase(LeanTweenType.easeOutSine).setOnComplete(() =>
             {
                 LeanTween.scale(Result_HomeBtnImage.gameObject, Vector2.zero, 0.3f);
-            });;
+            });
         });
         LeanTween.delayedCall(0.2f, () =>
         {

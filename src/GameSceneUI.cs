@@ -191,7 +191,7 @@ public class GameSceneUI : MonoBehaviour
     public void OnLetsFightBtnClick_CheckSurvey()
     {
 		// Elements are shrunk only on smaller screens (factor at most 1); they are never enlarged.
-		if ((Singleton<GameMgr>.Instance.UIScaleFactor <= 1))
+		if (Singleton<GameMgr>.Instance.UIScaleFactor <= 1)
 		{
             Tutorial_InstructionImage.rectTransform.localScale = Vector3.one * Singleton<GameMgr>.Instance.UIScaleFactor;
             HitLeftBtnImage.rectTransform.localScale = Vector3.one * Singleton<GameMgr>.Instance.UIScaleFactor;
@@ -296,7 +296,7 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
                 {
                     TableImage.enabled = false;
                     m_GameScene.TableImage.enabled = true;
-                    HomeGroup.gameObject.SetActive(false);
+                    HomeGroup.SetActive(false);
                 });
             });
 
@@ -329,12 +329,12 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
 
             TutorialGroup.SetActive(true);
 
-            LeanTween.moveLocalY(Tutorial_BottomBarGroup.gameObject, -1155, 0.8f).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
+            LeanTween.moveLocalY(Tutorial_BottomBarGroup, -1155, 0.8f).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
             {
             });
             // Touch is enabled and the serve starts only once the top bar has landed, 0.8 s plus a
             // further 0.8 s delay.
-            LeanTween.moveLocalY(Tutorial_TopBarGroup.gameObject, 1155, 0.8f).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
+            LeanTween.moveLocalY(Tutorial_TopBarGroup, 1155, 0.8f).setEase(LeanTweenType.easeOutBack).setOnComplete(() =>
             {
                 EnableTouch();
                 LeanTween.delayedCall(0.8f, () =>
@@ -425,7 +425,7 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
     public void ShowEndGroup()
     {
         BlockTouch();
-        EndGroup.gameObject.SetActive(true);
+        EndGroup.SetActive(true);
         StartCoroutine("EndAnimation");
     }
 

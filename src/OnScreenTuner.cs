@@ -1,4 +1,3 @@
-using Facebook.Unity;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -133,7 +132,7 @@ public class OnScreenTuner : MonoBehaviour {
 		// The label is set only on click, so it shows whatever text the prefab had until the first
 		// toggle.
 		GameMgr.Instance.LockStage = !GameMgr.Instance.LockStage;
-		if(GameMgr.Instance.LockStage == true)
+		if(GameMgr.Instance.LockStage)
 		{
 			IsLevelLockedText.text = "LOCKED";
 		}

@@ -33,7 +33,7 @@ public class RemoteConfig
       // Only the Android fields are consulted. With the defaults this is true on two counts: the
       // list holds the current Android version, and AndroidInReview starts true. Either one alone
       // keeps it true.
-      get { return InReviewAppVersionsAndroid.Contains(OGKey.AndroidAppVersion + "") || AndroidInReview; }
+      get { return InReviewAppVersionsAndroid.Contains(OGKey.AndroidAppVersion) || AndroidInReview; }
    }
    #endregion
 

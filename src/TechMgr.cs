@@ -348,7 +348,7 @@ public class TechMgr : Singleton<TechMgr>
         go.name = string.Format("~{0}", typeof(T).Name);
         go.transform.SetParent(gameObject.transform);
 
-        T plugin = (T)go.AddComponent<T>();
+        T plugin = go.AddComponent<T>();
 
         plugin.IsCorePlugin = isCorePlugin;
 

@@ -215,7 +215,7 @@ namespace UnityEngine
             {
                 return child;
             }
-            return isTransform ? (object)child.transform : child.AddComponent(type);
+            return isTransform ? child.transform : child.AddComponent(type);
         }
     }
 }
