@@ -1125,7 +1125,7 @@ public class GameScene : BaseScene
 
         TurnOnTrailImage(FirstBallTrailImage);
         FirstBallFrameIndex = 0;
-        // Serve sequence: the hit window covers frames 6 to 11. A hit hands control to
+        // Serve sequence: the hit window covers frames 6 to 10. A hit hands control to
         // BallTrailAnim at the window's end frame.
         for (int i = 0; i < ManBFastStartBall.Length; i++)
         {
@@ -1183,7 +1183,7 @@ public class GameScene : BaseScene
         {
             ManBImage.sprite = StageStartManB[i];
             yield return new WaitForSeconds(0.06f);
-            // The serve starts four frames before the opponent's intro ends, so the two animations
+            // The serve starts three frames before the opponent's intro ends, so the two animations
             // overlap.
             if (i == StageStartManB.Length - 4)
             {

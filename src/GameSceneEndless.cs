@@ -514,8 +514,8 @@ public class GameSceneEndless : BaseScene
                 }
             }
             // The hit window is inclusive of PlayerHitBackStartFrame and closes when the index
-            // reaches PLayerHitBackEndFrame; for a left fast ball with defaults 5 and 11 that is
-            // frames 5 to 10.
+            // reaches PLayerHitBackEndFrame; for a left fast ball with GameMgr's defaults 6 and 11
+            // that is frames 6 to 10.
             if (CurSpriteIndex == PlayerHitBackStartFrame)
             {
                 IsAbleToHitBack = true;
@@ -832,7 +832,7 @@ public class GameSceneEndless : BaseScene
 
     /// <summary>
     /// The old table slides left and is parked on the right while ChangeMainImage swaps to the
-    /// other of the two tables, so the new one can enter from 0.
+    /// other of the two tables, so the new one can slide in to 0.
     /// </summary>
     private IEnumerator ChangeMainImageAnim()
     {
@@ -924,7 +924,7 @@ public class GameSceneEndless : BaseScene
         {
             ManBImage.sprite = StageStartManB[i];
             yield return new WaitForSeconds(0.06f);
-            // The serve begins four frames before ManB's start animation ends, so the toss
+            // The serve begins three frames before ManB's start animation ends, so the toss
             // overlaps the end of the wind-up.
             if (i == StageStartManB.Length - 4)
             {

@@ -484,7 +484,7 @@ public class GameSceneEndlessUI : MonoBehaviour
             }
 
             // The shadow width follows the ball's vertical speed: 19.52 when still, 50.4 at speed
-            // 18 or more. Lerp clamps the factor, so speed 9 gives about 35.96.
+            // 18 or more. Lerp clamps the factor, so speed 9 gives about 34.96.
             Home_BallShadowImage.rectTransform.sizeDelta = (Vector2.Lerp(new Vector2(19.52f,16), new Vector2(50.4f,16), Mathf.Abs(Home_BallImage.GetComponent<Rigidbody2D>().velocity.y) / 18f));
             yield return new WaitForEndOfFrame();
         }
@@ -546,7 +546,7 @@ public class GameSceneEndlessUI : MonoBehaviour
     {
         Result_ScoreText.text = "0";
         // The count-up starts at most 30 below the final score. With 0.05 s per step, any score
-        // takes at most about 1.5 s after the 0.45 s wait. Example: 112 counts from 82 to 112. A
+        // takes at most about 1.5 s after the 0.45 s wait. Example: 112 shows 83 up to 112. A
         // score of 0 or less just shows "0".
         int shownScore = score - 30;
         if (shownScore < 0 )

@@ -364,8 +364,8 @@ if(!TechMgr.Datastore.GameDb.isTutorialPass && TechMgr.Datastore.GameDb.HighestS
 
     /// <summary>
     /// Ready slides in, overshoots to -100 and leaves to the left. Fight arrives 0.4 s after Ready
-    /// lands. The match starts 0.3 s after Fight settles, when both are hidden and reset to
-    /// ReadyFightStartPos.
+    /// lands. The match starts 0.3 s after Fight settles, when Fight is hidden and reset to
+    /// ReadyFightStartPos; Ready is reset when it has left.
     /// </summary>
     public void ReadyFightAnim()
     {

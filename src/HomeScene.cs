@@ -25,8 +25,7 @@ public class HomeScene : BaseScene
 	#region Public Functions
 	protected override void OnViewEnable()
 	{
-		// Started by name so that StopAllCoroutines in OnViewDisable ends the endless sway loop
-		// when the view hides.
+		// StopAllCoroutines in OnViewDisable ends this endless sway loop when the view hides.
 		StartCoroutine("BoyMove");
 	}
 
@@ -62,8 +61,8 @@ public class HomeScene : BaseScene
     }
 
     /// <summary>
-    /// Counts up from the score minus 30, floored at 0, so with a score of 50 the text steps from
-    /// 20 to 50 in 30 ticks of 0.035 s, about 1.05 s.
+    /// Counts up from the score minus 30, floored at 0, so with a score of 50 the text shows
+    /// 21 up to 50 in 30 ticks of 0.035 s, about 1.05 s.
     /// </summary>
     IEnumerator CountingAnim()
     {

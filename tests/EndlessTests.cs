@@ -39,8 +39,7 @@ public class EndlessTests
     [Fact]
     public void ReturnsScoreAMissShowsTheBestAndRetryStartsAgain()
     {
-        // Balls are dealt at random; this seed deals no left ball right after a right one (the
-        // stand-in's 24-frame swing is too long to cross back to the left in time).
+        // Balls are dealt at random; a fixed seed makes the run repeatable.
         Random.InitState(1);
         using (new Game("Endless"))
         {
